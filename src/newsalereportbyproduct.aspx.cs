@@ -451,7 +451,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
 
         for (int i = 0; i < tbl2.Count; i++)
         {
-            ddListYearTo.Items.Add(tbl1[i]);
+            ddListYearTo.Items.Add(tbl2[i]);
         }
 
         ddListYear.SelectedValue = DateTime.Now.Year.ToString();
