@@ -49,14 +49,14 @@
             <tr>
                 <td>
                     <asp:Label ID="Label4" runat="server" />
-                    <input type="checkbox" id="chkAllGroup" title="All" onclick="checkAll('chkListGroup', this.checked, 'ListAllProductDept', 'ClearAllProductDept')" />
+                    <input type="checkbox" id="chkAllGroup" runat="server" title="All" onclick="checkAll('chkListGroup', this.checked, 'ListAllProductDept', 'ClearAllProductDept')" />
                     <asp:Panel ID="panelGroup" runat="server" CssClass="checkList">
                         <asp:CheckBoxList ID="chkListGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="chkListGroup_SelectedIndexChanged" />
                     </asp:Panel>
                 </td>
                 <td>
                     <asp:Label ID="Label5" runat="server" />
-                    <input type="checkbox" id="chkAllCategory" title="All" onclick="checkAll('chkListCategory', this.checked, 'ListAllProduct', 'ClearAllProduct')" />
+                    <input type="checkbox" id="chkAllCategory" runat="server" title="All" onclick="checkAll('chkListCategory', this.checked, 'ListAllProduct', 'ClearAllProduct')" />
                     <asp:Panel ID="panelCategory" runat="server" CssClass="checkList">
                         <asp:CheckBoxList ID="chkListCategory" runat="server" AutoPostBack="true" OnSelectedIndexChanged="chkListCategory_SelectedIndexChanged" />
                     </asp:Panel>
