@@ -107,6 +107,23 @@ public class ReportTests
     }
 
     [Fact]
+    public async Task TickedDepartmentsAndProductsNarrowTheReport()
+    {
+        await browser.Open();
+        await browser.Select("ddListShop", "1");
+        await browser.Tick("chkListGroup", "1");
+        await browser.Tick("chkListCategory", "2");
+        await browser.Post(f => { March2025(f); f["btnReport"] = "เรียกดู"; });
+        Assert.Equal(new[] { "เครื่องดื่ม", "Tea", "ชาเขียว|50.00|3|135.00|15.00|150.00", "รวม Tea||3|135.00|15.00|150.00", "รวม เครื่องดื่ม||3|135.00|15.00|150.00", "รวมทั้งหมด||3|135.00|15.00|150.00" },
+            Browser.Rows(browser.Report).Skip(1));
+
+        // Earl Grey has no sales in this shop that month: no report, and no export link.
+        await browser.Post(f => { f["chkListProduct$1"] = "4"; f["btnReport"] = "เรียกดู"; });
+        Assert.Equal("", browser.Report);
+        Assert.DoesNotContain("LinkButton1", browser.Html);
+    }
+
+    [Fact]
     public async Task NothingTickedAsksForAProduct()
     {
         await browser.Open();
