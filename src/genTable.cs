@@ -59,7 +59,7 @@ namespace ClsGenTable
             foreach (DataRow group in rsGroup.Rows)
             {
                 Node groupNode = new Node { Name = group["ProductGroupName"].ToString() };
-                foreach (DataRow dept in rsDept.Select())
+                foreach (DataRow dept in rsDept.Rows)
                 {
                     if (dept["ProductGroupID"].ToString() != group["ProductGroupID"].ToString())
                         continue;
