@@ -14,7 +14,7 @@ namespace ClsGenTable
     public class genTable
     {
         // Product lines on one page of the report; an export has every line on one page.
-        public const int linesPerPage = 20;
+        const int linesPerPage = 20;
 
         /// <summary>
         /// One heading of the report (a shop, group or department) with what it holds, or one product
