@@ -937,10 +937,11 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
             }
         }
 
-        // Unticking every group clears departments only. The product list keeps its items.
+        // Unticking every group clears the departments and the products under them.
         if (productGroup == "")
         {
             chkListCategory.Items.Clear();
+            chkListProduct.Items.Clear();
         }
         else
         {
