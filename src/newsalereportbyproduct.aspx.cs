@@ -215,7 +215,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
                     if (Session["productGroupID"].ToString() != "")
                     {
                         // A first entry of "-1" means "all", and every item in the list is ticked.
-                        if (groupId[0].ToString() == "-1")
+                        if (groupId[0] == "-1")
                         {
                             for (int i = 0; i < chkListGroup.Items.Count; i++)
                             {
@@ -242,7 +242,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
 
                     if (Session["productDeptID"].ToString() != "")
                     {
-                        if (deptId[0].ToString() == "-1")
+                        if (deptId[0] == "-1")
                         {
                             for (int j = 0; j < chkListCategory.Items.Count; j++)
                             {
@@ -266,7 +266,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
 
                     if (Session["productID"].ToString() != "")
                     {
-                        if (prodId[0].ToString() == "-1")
+                        if (prodId[0] == "-1")
                         {
                             for (int j = 0; j < chkListProduct.Items.Count; j++)
                             {
@@ -635,7 +635,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
         bool isNewTB = false;
         
         shopId = ddListShop.SelectedValue;
-        Session["shopID"] = shopId.ToString();
+        Session["shopID"] = shopId;
 
         if (radioMonth.Checked == true)
         {
@@ -697,12 +697,12 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
             yearTo = ddListYearTo.SelectedValue;
 
             Session["periodType"] = "period";
-            Session["day"] = ddListDay.SelectedValue.ToString();
-            Session["month"] = ddListMonth.SelectedValue.ToString();
-            Session["year"] = ddListYear.SelectedValue.ToString();
-            Session["dayTo"] = ddListDayTo.SelectedValue.ToString();
-            Session["monthTo"] = ddListMonthTo.SelectedValue.ToString();
-            Session["yearTo"] = ddListYearTo.SelectedValue.ToString();
+            Session["day"] = ddListDay.SelectedValue;
+            Session["month"] = ddListMonth.SelectedValue;
+            Session["year"] = ddListYear.SelectedValue;
+            Session["dayTo"] = ddListDayTo.SelectedValue;
+            Session["monthTo"] = ddListMonthTo.SelectedValue;
+            Session["yearTo"] = ddListYearTo.SelectedValue;
 
             startDate = string.Format("{0:0000}", Convert.ToInt32(year)) + "-"
                             + string.Format("{0:00}", Convert.ToInt32(month)) + "-"
@@ -734,7 +734,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
             }
         }
 
-        Session["productGroupID"] = productGroup.ToString();
+        Session["productGroupID"] = productGroup;
 
         row = 0;
         for (int i = 0; i < chkListCategory.Items.Count; i++)
@@ -751,7 +751,7 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
             }
         }
 
-        Session["productDeptID"] = productDept.ToString();
+        Session["productDeptID"] = productDept;
 
 
         row = 0;
@@ -769,14 +769,13 @@ public class Reports_newSummarySaleReport : System.Web.UI.Page, System.Web.Sessi
             }
         }
 
-        Session["productID"] = productID.ToString();
+        Session["productID"] = productID;
 
         DataTable rsShop = new DataTable();
         DataTable rsGroup = new DataTable();
         DataTable rsDept = new DataTable();
         DataTable rsProd = new DataTable();
         DataTable rs = new DataTable();
-        DataTable dtProductLevel = new DataTable();
         shopName = "";
        
 
